@@ -1,0 +1,229 @@
+using System;
+using System.IO;
+using System.Windows;
+using System.Xml;
+using System.Xml.Schema;
+
+namespace XMLSchemaGenerator_DallaDex
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+        private void OnGenerateXSD_Click(object sender, RoutedEventArgs e)
+        {
+            string inputPath = InputPath.Text;
+            if (string.IsNullOrEmpty(inputPath))
+            {
+                MessageBox.Show("Input Path is Empty. Please Enter the Valid Input file or folder path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
+            else if (inputPath.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) == true)
+            {
+                SingleXSDGeneration(inputPath);
+            }
+            else
+            {
+                XSDGenerationFromFolderPath(inputPath);
+            }
+        }
+
+        private void XSDGenerationFromFolderPath(string inputPath)
+        {
+            try
+            {
+                if (System.IO.Directory.Exists(inputPath))
+                {
+                    // Only the top folder is searched, and subfolders are not visited.
+                    string[] filePath = System.IO.Directory.GetFiles(inputPath);
+                    if (filePath != null)
+                    {
+                        // xmlFileName stays empty only when no .xml file was seen, which is the
+                        // check used after the loop.
+                        string xmlFileName = string.Empty;
+                        bool completed = true;
+                        foreach (var ip_file in filePath)
+                        {
+                            if (ip_file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
+                            {
+                                xmlFileName = ip_file;
+                                string outputPath = OutputPath.Text;
+                                // The output path is checked inside the loop, so it is only
+                                // checked once an .xml file is found; a bad output path with no
+                                // XML inputs gives the "no XML files" warning instead.
+                                if (string.IsNullOrEmpty(outputPath))
+                                {
+                                    MessageBox.Show("Output Path is Empty. Please Enter the Valid Output folder path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                                    completed = false;
+                                    break;
+                                }
+                                else if (System.IO.Directory.Exists(outputPath))
+                                {
+                                    outputPath = GenerateXSD(xmlFileName, outputPath);
+                                    if (outputPath != null)
+                                    {
+                                        continue;
+                                    }
+                                    else
+                                    {
+                                        // Stops at the first file that fails, so files already
+                                        // written stay, and the success message is not shown.
+                                        completed = false;
+                                        break;
+                                    }
+                                }
+                                else
+                                {
+                                    MessageBox.Show("Output Path is Invalid! Please enter the valid Output path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                                    completed = false;
+                                    break;
+                                }
+                            }
+                        }
+                        if (string.IsNullOrEmpty(xmlFileName))
+                        {
+                            MessageBox.Show("No XML files found in input path! Please enter the valid input path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        }
+                        else if (completed == true)
+                        {
+                            MessageBox.Show("XSD Files generated successfully!\nCheck for files in " + OutputPath.Text, "Generation Successful!", MessageBoxButton.OK, MessageBoxImage.Information);
+                        }
+                    }
+                    else
+                    {
+                        MessageBox.Show("No XML files found in input path! Please enter the valid input path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    }
+
+                }
+                else
+                {
+                    MessageBox.Show("Input Directory does not exist! Please enter the valid input path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+
+                }
+            }
+            catch (Exception ex)
+            {
+                // The error is shown to the user and then rethrown, so an exception still leaves
+                // the click handler.
+                MessageBox.Show(ex.Message);
+                throw;
+            }
+        }
+
+        private void SingleXSDGeneration(string inputPath)
+        {
+            try
+            {
+                if (File.Exists(inputPath))
+                {
+                    string outputPath = OutputPath.Text;
+                    if (string.IsNullOrEmpty(outputPath))
+                    {
+                        MessageBox.Show("Output Path is Empty. Please Enter the Valid Output folder path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    }
+                    else if (Directory.Exists(outputPath))
+                    {
+                        outputPath = GenerateXSD(inputPath, outputPath);
+                        if (outputPath != null)
+                        {
+                            MessageBox.Show("XSD Files generated successfully!\nCheck for files in " + OutputPath.Text, "Generation Successful!", MessageBoxButton.OK, MessageBoxImage.Information);
+                        }
+                    }
+                    else
+                    {
+                        MessageBox.Show("Output Path is Invalid! Please enter the valid Output path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    }
+
+                }
+                else
+                {
+                    MessageBox.Show("Input file does not exist! Please enter the valid input path", "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+
+                }
+            }
+            catch (Exception ex)
+            {
+
+                MessageBox.Show(ex.Message);
+                throw;
+            }
+
+
+        }
+        /// <summary>
+        /// Infers a schema from one XML file and writes it as an .xsd into outputPath, which the
+        /// callers have already checked exists.
+        /// </summary>
+        private static string GenerateXSD(string inputFilePath, string outputPath)
+        {
+            try
+            {
+                XmlReader xreader = null;
+                string xsd = string.Empty;
+                try
+                {
+                    // Any failure to open the reader is reported as a path that is too long,
+                    // whatever the real cause, and null is returned so the caller stops.
+                    xreader = XmlReader.Create(inputFilePath);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Input path is to long!\n" + ex.Message, "Input is too Long", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return null;
+                }
+                var inference = new XmlSchemaInference();
+                // Only the last schema in the set reaches the file, because each pass overwrites
+                // xsd; a document whose elements use several namespaces infers several schemas,
+                // and all but one are dropped.
+                foreach (XmlSchema schema in inference.InferSchema(xreader).Schemas())
+                {
+                    using (var sw = new System.IO.StringWriter())
+                    {
+                        using (var xw = XmlWriter.Create(sw))
+                        {
+                            schema.Write(xw);
+                        }
+                        xsd = sw.ToString();
+                        // The line breaks are added by plain text replacement, so a '>' inside an
+                        // attribute value or text node also gets a newline after it.
+                        xsd = xsd.Replace(">", ">\n");
+                    }
+                }
+
+                // The output name comes only from the input file name, so two inputs with the same
+                // name overwrite one another's .xsd in the output folder.
+                string outputFile = Path.GetFileName(inputFilePath);
+                // Only the exact spellings ".xml" and ".XML" are replaced, and every occurrence in
+                // the name is, so "a.xml.xml" becomes "a.xsd.xsd" while "a.Xml" keeps its
+                // extension and its schema is written over the input name.
+                outputFile = outputFile.Replace(".xml", ".xsd");
+                outputFile = outputFile.Replace(".XML", ".xsd");
+                outputPath = outputPath + "\\" + outputFile;
+                // An existing schema file is overwritten without any prompt.
+                if (File.Exists(outputPath))
+                {
+                    File.WriteAllText(outputPath, xsd);
+                }
+                else
+                {
+                    File.Create(outputPath).Dispose();
+                    File.WriteAllText(outputPath, xsd);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                throw;
+            }
+
+            // Returns the full path of the written file; callers treat null as failure and stop.
+            return outputPath;
+        }
+
+    }
+}
