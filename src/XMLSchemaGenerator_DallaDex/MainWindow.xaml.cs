@@ -207,12 +207,12 @@ namespace XMLSchemaGenerator_DallaDex
                 // An existing schema file is overwritten without any prompt.
                 if (File.Exists(outputPath))
                 {
-                    File.WriteAllText(outputPath, xsd);
+                    File.WriteAllText(outputPath, xsd, System.Text.Encoding.Unicode);
                 }
                 else
                 {
                     File.Create(outputPath).Dispose();
-                    File.WriteAllText(outputPath, xsd);
+                    File.WriteAllText(outputPath, xsd, System.Text.Encoding.Unicode);
                 }
             }
             catch (Exception ex)
