@@ -108,10 +108,7 @@ namespace XMLSchemaGenerator_DallaDex
             }
             catch (Exception ex)
             {
-                // The error is shown to the user and then rethrown, so an exception still leaves
-                // the click handler.
                 MessageBox.Show(ex.Message);
-                throw;
             }
         }
 
@@ -150,7 +147,6 @@ namespace XMLSchemaGenerator_DallaDex
             {
 
                 MessageBox.Show(ex.Message);
-                throw;
             }
 
 
@@ -218,7 +214,7 @@ namespace XMLSchemaGenerator_DallaDex
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                throw;
+                return null;
             }
 
             // Returns the full path of the written file; callers treat null as failure and stop.
