@@ -194,11 +194,8 @@ namespace XMLSchemaGenerator_DallaDex
                 // The output name comes only from the input file name, so two inputs with the same
                 // name overwrite one another's .xsd in the output folder.
                 string outputFile = Path.GetFileName(inputFilePath);
-                // Only the exact spellings ".xml" and ".XML" are replaced, and every occurrence in
-                // the name is, so "a.xml.xml" becomes "a.xsd.xsd" while "a.Xml" keeps its
-                // extension and its schema is written over the input name.
-                outputFile = outputFile.Replace(".xml", ".xsd");
-                outputFile = outputFile.Replace(".XML", ".xsd");
+                // The schema is named as the input file with its extension changed to .xsd.
+                outputFile = Path.ChangeExtension(outputFile, ".xsd");
                 outputPath = outputPath + "\\" + outputFile;
                 // An existing schema file is overwritten without any prompt.
                 if (File.Exists(outputPath))
