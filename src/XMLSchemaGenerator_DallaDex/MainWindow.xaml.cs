@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Xml;
 using System.Xml.Schema;
@@ -173,11 +175,23 @@ namespace XMLSchemaGenerator_DallaDex
                     return null;
                 }
                 var inference = new XmlSchemaInference();
-                // Only the last schema in the set reaches the file, because each pass overwrites
-                // xsd; a document whose elements use several namespaces infers several schemas,
-                // and all but one are dropped.
-                foreach (XmlSchema schema in inference.InferSchema(xreader).Schemas())
+                var schemas = new List<XmlSchema>();
+                // The reader is closed once the schemas are inferred, also when inference throws.
+                using (xreader)
                 {
+                    schemas.AddRange(inference.InferSchema(xreader).Schemas().Cast<XmlSchema>());
+                }
+                // A document whose elements use several namespaces infers one schema for each: the
+                // first is written as NAME.xsd, the others as NAME_1.xsd, NAME_2.xsd and so on, and
+                // each import names the file of its namespace's schema.
+                var xsds = new List<string>();
+                foreach (XmlSchema schema in schemas)
+                {
+                    foreach (XmlSchemaImport import in schema.Includes)
+                    {
+                        int index = schemas.FindIndex(s => s.TargetNamespace == import.Namespace);
+                        import.SchemaLocation = Path.ChangeExtension(Path.GetFileName(inputFilePath), null) + (index == 0 ? "" : "_" + index) + ".xsd";
+                    }
                     using (var sw = new System.IO.StringWriter())
                     {
                         using (var xw = XmlWriter.Create(sw))
@@ -187,9 +201,10 @@ namespace XMLSchemaGenerator_DallaDex
                         xsd = sw.ToString();
                         // The line breaks are added by plain text replacement, so a '>' inside an
                         // attribute value or text node also gets a newline after it.
-                        xsd = xsd.Replace(">", ">\n");
+                        xsds.Add(xsd.Replace(">", ">\n"));
                     }
                 }
+                xsd = xsds[0];
 
                 // The output name comes only from the input file name, so two inputs with the same
                 // name overwrite one another's .xsd in the output folder.
@@ -206,6 +221,10 @@ namespace XMLSchemaGenerator_DallaDex
                 {
                     File.Create(outputPath).Dispose();
                     File.WriteAllText(outputPath, xsd, System.Text.Encoding.Unicode);
+                }
+                for (int i = 1; i < xsds.Count; i++)
+                {
+                    File.WriteAllText(Path.ChangeExtension(outputPath, null) + "_" + i + ".xsd", xsds[i], System.Text.Encoding.Unicode);
                 }
             }
             catch (Exception ex)
