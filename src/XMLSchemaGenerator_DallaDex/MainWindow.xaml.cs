@@ -42,14 +42,14 @@ namespace XMLSchemaGenerator_DallaDex
                 if (System.IO.Directory.Exists(inputPath))
                 {
                     // Only the top folder is searched, and subfolders are not visited.
-                    string[] filePath = System.IO.Directory.GetFiles(inputPath);
-                    if (filePath != null)
+                    string[] filePaths = System.IO.Directory.GetFiles(inputPath);
+                    if (filePaths != null)
                     {
                         // xmlFileName stays empty only when no .xml file was seen, which is the
                         // check used after the loop.
                         string xmlFileName = string.Empty;
                         bool completed = true;
-                        foreach (var ip_file in filePath)
+                        foreach (var ip_file in filePaths)
                         {
                             if (ip_file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                             {
