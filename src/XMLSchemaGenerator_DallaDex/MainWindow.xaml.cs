@@ -39,10 +39,10 @@ namespace XMLSchemaGenerator_DallaDex
         {
             try
             {
-                if (System.IO.Directory.Exists(inputPath))
+                if (Directory.Exists(inputPath))
                 {
                     // Only the top folder is searched, and subfolders are not visited.
-                    string[] filePaths = System.IO.Directory.GetFiles(inputPath);
+                    string[] filePaths = Directory.GetFiles(inputPath);
                     if (filePaths != null)
                     {
                         // xmlFileName stays empty only when no .xml file was seen, which is the
@@ -64,7 +64,7 @@ namespace XMLSchemaGenerator_DallaDex
                                     completed = false;
                                     break;
                                 }
-                                else if (System.IO.Directory.Exists(outputPath))
+                                else if (Directory.Exists(outputPath))
                                 {
                                     outputPath = GenerateXSD(xmlFileName, outputPath);
                                     if (outputPath != null)
@@ -192,7 +192,7 @@ namespace XMLSchemaGenerator_DallaDex
                         int index = schemas.FindIndex(s => s.TargetNamespace == import.Namespace);
                         import.SchemaLocation = Path.ChangeExtension(Path.GetFileName(inputFilePath), null) + (index == 0 ? "" : "_" + index) + ".xsd";
                     }
-                    using (var sw = new System.IO.StringWriter())
+                    using (var sw = new StringWriter())
                     {
                         using (var xw = XmlWriter.Create(sw))
                         {
